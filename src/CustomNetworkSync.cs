@@ -131,7 +131,7 @@ public class CustomNetworkSync : NetworkBehaviour
     }
 
     //Struct for syncing over network, animator params aren't serialisable
-    private struct MyAnimatorParameter
+    public struct MyAnimatorParameter
     {
         public string name;
         public string type;

@@ -56,7 +56,7 @@ public abstract class GameManager : NetworkBehaviour {
     }
 
     public virtual void NoDeathRespawn(GameObject player) {
-        player.GetComponent<Player.GameControls>().CallRpc_Disable();
+        player.GetComponent<Player.GameControls>().Rpc_Disable();
         StartCoroutine(Respawn(player));
     }
 
@@ -125,7 +125,7 @@ public abstract class GameManager : NetworkBehaviour {
         }
         // The dead player's name must already be in deaths, or this throws.
         deaths[player.name] += 1; // death should show on the player that died
-        player.GetComponent<Player.GameControls>().CallRpc_Disable();
+        player.GetComponent<Player.GameControls>().Rpc_Disable();
         StartCoroutine(Respawn(player));
     }
     /* 
@@ -135,7 +135,7 @@ public abstract class GameManager : NetworkBehaviour {
         // respawnTimer is in seconds, from 0 to 15.
         yield return new WaitForSeconds(respawnTimer);
         Transform spawnPoint = BestSpawnPoint(player); // tell respawner what to do with his life
-        player.GetComponent<Player.GameControls>().CallRpc_Enable();
+        player.GetComponent<Player.GameControls>().Rpc_Enable();
         Rpc_Respawn(player.GetComponent<NetworkIdentity>().netId, spawnPoint.position, spawnPoint.rotation);
     }
 

@@ -27,7 +27,7 @@ namespace Player
             Debug.Log(gameObject.name + " was Damaged " + amount + " points by " + attacker.gameObject.name);
 
             //If on the same team (and is not "teamless")
-            if (team != Team.NONE && team == attacker.GetTeam()) return;
+            if (team != Team.NULL && team == attacker.GetTeam()) return;
 
             currentHealth -= amount;
             // Death needs health below zero; reaching exactly 0 keeps the player alive.
@@ -87,7 +87,7 @@ namespace Player
                 case Team.BLUE:
                     c = Color.blue;
                     break;
-                // NONE and any other value are coloured black.
+                // NULL and any other value are coloured black.
                 default:
                     c = Color.black;
                     break;

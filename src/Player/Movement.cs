@@ -20,6 +20,10 @@ namespace Player
 		[SerializeField] private float rotationYSpeed;
 		[SerializeField] private float dampRate;
 
+		// Wanted horizontal velocity, and the state that SmoothDamp carries between frames.
+		private Vector3 velocity;
+		private Vector3 damp;
+
 		void FixedUpdate() 
 		{
 			// Damp velocity smoothly.

@@ -7,9 +7,9 @@ namespace Weapon
     public class FixedSpawner : NetworkBehaviour
     {
         /// <summary>
-        /// This list is never assigned here, so Reset needs it set from elsewhere first.
+        /// The nodes, as the scene sets them.
         /// </summary>
-        private List<SpawnerNode> nodes;
+        [SerializeField] private List<SpawnerNode> nodes;
 
         public void Reset()
         {
