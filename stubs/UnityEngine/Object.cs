@@ -86,7 +86,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
                     f.SetValue(to, Map(f.GetValue(from), map));
                 }
             }
