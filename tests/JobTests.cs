@@ -185,7 +185,7 @@ public class JobTests : GameTest
         Assert.That(smg.transform.parent, Is.Null);
         game.Line("Interact");
         Assert.That(Held<SMG>(P1), Is.EqualTo(smg));
-        Frames(200);
+        Frames(230);
         Assert.That(smg == null, Is.False, "picked up again before it despawned");
         Assert.That(pistol == null, Is.True, "despawned after DespawnTime");
     }
