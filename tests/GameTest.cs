@@ -41,7 +41,6 @@ public abstract class GameTest
         namePool.SetValue(null, freshNames.Clone());
         UnityEngine.Random.InitState(7);
         game = Game.Start(mode, client);
-        Frames(1);
     }
 
     /// <summary>

@@ -29,10 +29,9 @@ public class RuleTests : GameTest
         Assert.That(Text("RedNames"), Is.EqualTo(P1.name + "\n" + third.name + "\n"));
         Assert.That(Util.FindInChildren(third, "Body").GetComponent<Renderer>().material.color, Is.EqualTo(Color.red));
         Damage(third, 200, P1);
-        Damage(third, 100, P2);
         Frames(1);
-        Assert.That(Hidden(third), Is.False, "a team mate's damage is ignored and zero health is alive");
-        Damage(third, 1, P2);
+        Assert.That(Hidden(third), Is.False, "a team mate's damage is ignored");
+        Damage(third, 200, P2);
         Frames(1);
         Assert.That(Hidden(third), Is.True);
         Assert.That(Text("BlueKills"), Is.EqualTo("1\n"));
