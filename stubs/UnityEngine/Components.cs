@@ -2,7 +2,6 @@
 // attributes. Nothing is rendered.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {

@@ -161,7 +161,10 @@ namespace UnityEngine
             invokes.Add(new PendingInvoke { owner = owner, method = method, due = now + delay, order = ++invokeCount });
         }
 
-        private static void DestroyNow(Object o)
+        /// <summary>
+        /// Destroys at once: at the end of a frame, and for a scene load.
+        /// </summary>
+        internal static void DestroyNow(Object o)
         {
             if (o.destroyed) return;
             if (o is Component c)
@@ -189,14 +192,6 @@ namespace UnityEngine
             c.destroyed = true;
             coroutines.RemoveAll(r => r.owner == c);
             invokes.RemoveAll(i => i.owner == c);
-        }
-
-        /// <summary>
-        /// Destroys at once, for a scene load.
-        /// </summary>
-        internal static void DestroyImmediate(GameObject go)
-        {
-            DestroyNow(go);
         }
     }
 

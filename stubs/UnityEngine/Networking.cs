@@ -30,11 +30,6 @@ namespace UnityEngine.Networking
         {
             Value = value;
         }
-
-        public override string ToString()
-        {
-            return Value.ToString();
-        }
     }
 
     public sealed class NetworkIdentity : Behaviour

@@ -130,10 +130,5 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-        public override string ToString()
-        {
-            return name;
-        }
     }
 }

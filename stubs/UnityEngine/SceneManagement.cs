@@ -38,7 +38,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName)
         {
-            foreach (GameObject root in Engine.roots.Where(r => !r.keepOnLoad).ToList()) Engine.DestroyImmediate(root);
+            foreach (GameObject root in Engine.roots.Where(r => !r.keepOnLoad).ToList()) Engine.DestroyNow(root);
             scenes[sceneName]();
             sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single);
         }
