@@ -361,9 +361,8 @@ public class JobTests : GameTest
         Assert.That(Util.RotationClamp(370), Is.EqualTo(10));
         Assert.That(Util.RotationClamp(-190), Is.EqualTo(170));
         Assert.That(Util.RotationClamp(180), Is.EqualTo(180));
-        GameObject root = new GameObject("Root");
-        GameObject child = new GameObject("Child");
-        child.transform.SetParent(root.transform);
-        Assert.That(root.FindInChildren("Child"), Is.SameAs(child));
+        Begin();
+        Assert.That(P1.FindInChildren("Hand").transform.parent, Is.SameAs(P1.transform));
+        Assert.That(P1.FindInChildren("Player 1"), Is.SameAs(P1));
     }
 }
