@@ -46,7 +46,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             frameCount++;
-            List<MonoBehaviour> scripts = Scripts().ToList();
+            List<MonoBehaviour> scripts = Scripts();
             foreach (MonoBehaviour b in scripts.Where(s => !s.started))
             {
                 if (!b.enabled || !b.gameObject.activeInHierarchy) continue;
@@ -77,7 +77,7 @@ namespace UnityEngine
             }
         }
 
-        private static IEnumerable<MonoBehaviour> Scripts()
+        private static List<MonoBehaviour> Scripts()
         {
             return LiveObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
         }
