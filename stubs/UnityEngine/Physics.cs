@@ -155,14 +155,14 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Rigidbody> bodies = Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).Where(b => !b.isKinematic).ToList();
+            List<Collider> grounds = ActiveColliders().Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
             foreach (Rigidbody body in bodies)
             {
                 if (body.useGravity) body.velocity += gravity * Time.deltaTime;
                 body.transform.position += body.velocity * Time.deltaTime;
-                List<Collider> all = ActiveColliders();
-                foreach (Collider own in all.Where(c => !c.isTrigger && c.attachedRigidbody == body))
+                foreach (Collider own in body.GetComponentsInChildren<Collider>().Where(c => !c.isTrigger && c.attachedRigidbody == body && c.Active()))
                 {
-                    foreach (Collider ground in all.Where(c => !c.isTrigger && c.attachedRigidbody == null && own.Overlaps(c)))
+                    foreach (Collider ground in grounds.Where(own.Overlaps))
                     {
                         body.transform.position += new Vector3(0, ground.max.y - own.min.y, 0);
                         own.Active();
