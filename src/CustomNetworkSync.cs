@@ -110,7 +110,7 @@ public class CustomNetworkSync : NetworkBehaviour
     private void Rpc_SyncAnimator(MyAnimatorParameter[] parameters)
     {
         // Skips the sender so it does not overwrite its own state with an echo of what it sent.
-        if (!isLocalPlayer || (serverObject && !isServer))
+        if ((!serverObject && !isLocalPlayer) || (serverObject && !isServer))
         {
             foreach (MyAnimatorParameter parameter in parameters)
             {
@@ -182,7 +182,7 @@ public class CustomNetworkSync : NetworkBehaviour
     private void Rpc_SyncTransform(Vector3 position, Quaternion rotation, Vector3 velocity)
     {
         // Same sender filter as the animator RPC.
-        if (!isLocalPlayer || (serverObject && !isServer))
+        if ((!serverObject && !isLocalPlayer) || (serverObject && !isServer))
         {
             transform.localPosition = position;
             transform.localRotation = rotation;

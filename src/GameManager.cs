@@ -38,11 +38,13 @@ public abstract class GameManager : NetworkBehaviour {
         // Sets the name of the player
         string choice = null;
         int nameIndex = 0;
-        // Draw again until the pick lands on a name not yet marked taken.
-        while (choice == null) {
+        // Draw again until the pick lands on a name not yet marked taken; once all are taken the
+        // player is named by its network id.
+        while (choice == null && System.Array.Exists(possibleNames, possibleName => possibleName != null)) {
             nameIndex = Random.Range(0, possibleNames.Length);
             choice = possibleNames[nameIndex];
         }
+        if (choice == null) choice = "Player " + c.GetComponent<NetworkIdentity>().netId.Value;
         // Nulled so no two players are given the same name.
         possibleNames[nameIndex] = null; // mark name as taken
         c.name = choice; 

@@ -10,9 +10,13 @@ public class NetworkBandaid : NetworkBehaviour
 {
     private void Awake()
     {
-        // The handler is never removed, so it fires for every later scene load while this object
-        // is alive.
+        // Removed again in OnDestroy, so a destroyed bandaid no longer answers later scene loads.
         SceneManager.sceneLoaded += OnLoad;
+    }
+
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnLoad;
     }
 
     private void OnLoad(Scene scene, LoadSceneMode l)

@@ -46,6 +46,15 @@ public class JobTests : GameTest
         Frames(151);
         Assert.That(Hidden(P1) || Hidden(P2), Is.False);
         Assert.That(P1.transform.position.z, Is.EqualTo(-10).Within(0.01));
+
+        GameManager manager = Object.FindObjectOfType<GameManager>();
+        GameObject joined = null;
+        for (int count = 3; count <= 7; count++)
+        {
+            joined = RemoteCopy(Vector3.zero);
+            Assert.That(System.Threading.Tasks.Task.Run(() => manager.AddClientReference(joined)).Wait(5000), Is.True, "a join never hangs");
+        }
+        Assert.That(joined.name, Is.EqualTo("Player " + joined.GetComponent<NetworkIdentity>().netId.Value));
     }
 
     [Test]
@@ -347,7 +356,7 @@ public class JobTests : GameTest
         SetupGame after = Object.FindObjectOfType<SetupGame>();
         Assert.That(before == null, Is.True);
         Assert.That(Text("Header"), Is.Empty);
-        Assert.That(Count("spawn dam u"), Is.GreaterThanOrEqualTo(2));
+        Assert.That(Count("spawn dam u"), Is.EqualTo(2), "the destroyed lobby's bandaid no longer answers");
         Frames(49);
         Assert.That(after.netId.Value, Is.Zero);
         Frames(1);

@@ -115,8 +115,7 @@ namespace Player
 
 			RaycastHit hit;
 
-			// The ray length is fixed at 0.5; groundDetectionLength only affects the debug line.
-			if (Physics.Raycast (ray, out hit, 0.5f)) 
+			if (Physics.Raycast (ray, out hit, groundDetectionLength)) 
 			{
 				return true;
 			}

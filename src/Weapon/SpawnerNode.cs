@@ -82,6 +82,7 @@ namespace Weapon
             Rpc_SpawnWeapon(instance.GetComponent<NetworkIdentity>().netId);
         }
 
+        [ClientRpc]
         private void Rpc_SpawnWeapon(NetworkInstanceId id)
         {
             if (isServer) return;

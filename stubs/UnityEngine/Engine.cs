@@ -189,6 +189,7 @@ namespace UnityEngine
 
         private static void Forget(Component c)
         {
+            if (c is MonoBehaviour b) Send(b, "OnDestroy");
             c.destroyed = true;
             coroutines.RemoveAll(r => r.owner == c);
             invokes.RemoveAll(i => i.owner == c);
