@@ -134,7 +134,7 @@ public class RuleTests : GameTest
         NetworkWriter writer = new NetworkWriter();
         Unity.GeneratedNetworkCode._WriteArrayMyAnimatorParameter_None(writer, sent);
         Unity.GeneratedNetworkCode._WriteArrayMyAnimatorParameter_None(writer, new CustomNetworkSync.MyAnimatorParameter[0]);
-        Unity.GeneratedNetworkCode.am(writer, null);
+        Unity.GeneratedNetworkCode._WriteArrayMyAnimatorParameter_None(writer, null);
         NetworkReader reader = new NetworkReader(writer.ToArray());
         Assert.That(Unity.GeneratedNetworkCode._ReadArrayMyAnimatorParameter_None(reader), Is.EqualTo(sent));
         Assert.That(Unity.GeneratedNetworkCode._ReadArrayMyAnimatorParameter_None(reader), Is.Empty);

@@ -1,7 +1,6 @@
 namespace Unity
 {
     // auto-generated
-    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
     public class GeneratedNetworkCode
     {
         // reader functions
@@ -47,24 +46,6 @@ namespace Unity
             writer.WritePackedUInt32((uint)value._int);
         }
         public static void _WriteArrayMyAnimatorParameter_None(UnityEngine.Networking.NetworkWriter writer, CustomNetworkSync.MyAnimatorParameter[] value)
-        {
-            // [weaver] null checks. otherwise it would throw in value.Lengththat isn't supposed to work for null.
-            if (value == null)
-            {
-                writer.Write((ushort)0);
-                return;
-            }
-
-            // [weaver] count is encoded in 2 bytes to save bandwidth in most cases
-            // (we don't want to write 4 byes if we don't have to)
-            ushort length = (ushort)value.Length;
-            writer.Write(length);
-            for (ushort i = 0; i < value.Length; ++i) _WriteMyAnimatorParameter_CustomNetworkSync(writer, value[i]);
-        }
-        /// <summary>
-        /// Same encoding as the array writer above.
-        /// </summary>
-        public static void am(UnityEngine.Networking.NetworkWriter writer, CustomNetworkSync.MyAnimatorParameter[] value)
         {
             // [weaver] null checks. otherwise it would throw in value.Lengththat isn't supposed to work for null.
             if (value == null)
