@@ -8,14 +8,10 @@ public static class Util
     /// </summary>
     public static float RotationClamp(float a)
     {
-        for (; a > 180f; a -= 360f)
-        {
-
-        }
-        for (; a < -180f; a += 360f)
-        {
-
-        }
+        while (a > 180f)
+            a -= 360f;
+        while (a < -180f)
+            a += 360f;
         return a;
     }
  

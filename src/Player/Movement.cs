@@ -3,7 +3,7 @@ using UnityEngine.Networking;
 
 namespace Player
 {
-	public partial class Movement : MonoBehaviour 
+	public class Movement : MonoBehaviour 
 	{
 		[SerializeField] Animations animations;
 
