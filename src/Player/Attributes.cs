@@ -92,9 +92,8 @@ namespace Player
                     c = Color.black;
                     break;
             }
-            ArmorColor[] arr = GetComponentsInChildren<ArmorColor>();
-            foreach (ArmorColor obj in arr)
-                obj.AssignColor(c);
+            foreach (ArmorColor armorColor in GetComponentsInChildren<ArmorColor>())
+                armorColor.AssignColor(c);
         }
 
         public Team GetTeam()

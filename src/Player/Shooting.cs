@@ -30,7 +30,7 @@ namespace Player
 			}
 
 			animations.SetPickup (false);
-			 animations.SetWeapon (-1);
+			animations.SetWeapon ((int)WeaponAnimationTag.None);
 
 		}
 			
@@ -100,8 +100,7 @@ namespace Player
 
 		[ClientRpc] void Rpc_Pickup(NetworkInstanceId id) 
 		{
-			Weapon.Weapon temp = ClientScene.FindLocalObject (id).GetComponent<Weapon.Weapon> ();
-			weapon = temp;
+			weapon = ClientScene.FindLocalObject (id).GetComponent<Weapon.Weapon> ();
 		}
 
 		public void StartWithWeapon() 
