@@ -5,9 +5,9 @@ using UnityEngine.Networking;
 using Weapon;
 
 /// <summary>
-/// One test for each job of the game, played as the example plays it.
+/// One test for each feature of the game, played as the example plays it.
 /// </summary>
-public class JobTests : GameTest
+public class FeatureTests : GameTest
 {
     [Test]
     public void Lobby()
